@@ -41,6 +41,37 @@ namespace IImaging
        public IntPtr Reserved;
     }
 
+    /// <summary>
+    /// Pixel format of an image or of a locked buffer. The values cross into native code.
+    /// </summary>
+    public enum PixelFormatID
+    {
+        PixelFormatUndefined = 0,
+        PixelFormat24bppRGB = 0x00021808
+    }
+
+    /// <summary>
+    /// How a bitmap is locked by IBitmapImage.LockBits.
+    /// </summary>
+    public enum ImageLockMode
+    {
+        ImageLockModeRead = 1
+    }
+
+    /// <summary>
+    /// Information about an image, as IImage.GetImageInfo returns it.
+    /// </summary>
+    [System.Runtime.InteropServices.StructLayout( System.Runtime.InteropServices.LayoutKind.Sequential )]
+    public struct ImageInfo
+    {
+        public Guid RawDataFormat;
+        public PixelFormatID PixelFormat;
+        public uint Width, Height;
+        public uint TileWidth, TileHeight;
+        public double Xdpi, Ydpi;
+        public uint Flags;
+    }
+
     // This COM module contains interface definitions for Imaging.dll
 
     /// <summary>
@@ -195,6 +226,53 @@ namespace IImaging
         /// <returns></returns>
         [System.Runtime.InteropServices.PreserveSig]
         uint SetPalette();
+    }
+
+    /// <summary>
+    /// Creates images from files and bitmaps from images.
+    /// </summary>
+    [System.Runtime.InteropServices.ComImport,
+    System.Runtime.InteropServices.ComVisible( true ),
+    System.Runtime.InteropServices.Guid( "327ABDA7-072B-11D3-9D7B-0000F81EF32E" ),
+    System.Runtime.InteropServices.InterfaceType( System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown )]
+    public interface IImagingFactory
+    {
+        [System.Runtime.InteropServices.PreserveSig]
+        uint CreateImageFromStream();
+
+        /// <summary>
+        /// Creates a decoded image from a file.
+        /// </summary>
+        /// <param name="filename"></param>
+        /// <param name="image"></param>
+        /// <returns></returns>
+        [System.Runtime.InteropServices.PreserveSig]
+        uint CreateImageFromFile( [System.Runtime.InteropServices.MarshalAs( System.Runtime.InteropServices.UnmanagedType.LPWStr )] string filename,
+                                  [System.Runtime.InteropServices.Out] out IImage image );
+
+        [System.Runtime.InteropServices.PreserveSig]
+        uint CreateImageFromBuffer();
+
+        [System.Runtime.InteropServices.PreserveSig]
+        uint CreateNewBitmap();
+
+        /// <summary>
+        /// Creates a bitmap of the given size and pixel format from an image, scaled with the given hint.
+        /// </summary>
+        /// <param name="image"></param>
+        /// <param name="width"></param>
+        /// <param name="height"></param>
+        /// <param name="pixelFormat"></param>
+        /// <param name="hints"></param>
+        /// <param name="bitmap"></param>
+        /// <returns></returns>
+        [System.Runtime.InteropServices.PreserveSig]
+        uint CreateBitmapFromImage( IImage image,
+                                    uint width,
+                                    uint height,
+                                    PixelFormatID pixelFormat,
+                                    InterpolationHint hints,
+                                    [System.Runtime.InteropServices.Out] out IBitmapImage bitmap );
     }
 
     /// <summary>
