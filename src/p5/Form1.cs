@@ -14,7 +14,7 @@ namespace p5
 {
     public partial class Form1 : Form
     {
-        string curdir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+        string curdir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         private const uint POWER_STATE_ON = 0x00010000;
         private const uint POWER_FORCE = 0x00001000;
         private const uint POWER_NAME = 0x00000001;
@@ -138,21 +138,21 @@ namespace p5
             rk.Close();
             //Подгружаем доступные скины
 
-            DirectoryInfo folder = new DirectoryInfo(curdir+"\\skins");
+            DirectoryInfo folder = new DirectoryInfo(curdir+"/skins");
             if (folder.Exists)
             {
-                string[] files = Directory.GetFiles(curdir + "\\skins", "*.ini");
+                string[] files = Directory.GetFiles(curdir + "/skins", "*.ini");
                 // Each .ini file in the skins folder becomes a skin menu entry named after the
                 // file, without its folder or its 4-character ".ini".
                 for (int i = 0; i <= files.Length - 1; i++)
                 {
                     MenuItem tm = new MenuItem();
                     int nt = 0;
-                    // This finds the position of the last backslash so that only the file name is
+                    // This finds the position of the last slash so that only the file name is
                     // kept.
                     for (int j = 1;  j <= files[i].Length - 1; j++)
                     {
-                        if (files[i][j] == '\\')
+                        if (files[i][j] == '/')
                         {
                             nt = j;
                         }
@@ -201,18 +201,18 @@ namespace p5
         }
         private void skinload()
         {
-            string[] files = Directory.GetFiles(curdir + "\\skins");
+            string[] files = Directory.GetFiles(curdir + "/skins");
             // A skin is used only when all four of its files exist. Otherwise it falls back to
             // "Default", whose files are then assumed to be present.
-            if (!(files.Contains(curdir + "\\skins\\" + skin + "_buttons.png")) || !(files.Contains(curdir + "\\skins\\" + skin + "_buttons_p.png")) || !(files.Contains(curdir + "\\skins\\" + skin + "_display.png")) || !(files.Contains(curdir + "\\skins\\" + skin + ".ini")))
+            if (!(files.Contains(curdir + "/skins/" + skin + "_buttons.png")) || !(files.Contains(curdir + "/skins/" + skin + "_buttons_p.png")) || !(files.Contains(curdir + "/skins/" + skin + "_display.png")) || !(files.Contains(curdir + "/skins/" + skin + ".ini")))
             {
                 skin = "Default";
             }
             // The keypad bitmap is scaled to the full width and the height left below the display,
             // e.g. 268 - 83 = 185 px at 240x320. The display bitmap gets the top buttonsup pixels.
-            buttons = LoadResizedBitmap(curdir + "\\skins\\" + skin + "_buttons.png",Convert.ToInt16(screenwidth), usescreenheigt - buttonsup);
-            buttons_p = LoadResizedBitmap(curdir + "\\skins\\" + skin + "_buttons_p.png", Convert.ToInt16(screenwidth), usescreenheigt - buttonsup);
-            display = LoadResizedBitmap(curdir + "\\skins\\" + skin + "_display.png",Convert.ToInt16(screenwidth) , buttonsup);
+            buttons = LoadResizedBitmap(curdir + "/skins/" + skin + "_buttons.png",Convert.ToInt16(screenwidth), usescreenheigt - buttonsup);
+            buttons_p = LoadResizedBitmap(curdir + "/skins/" + skin + "_buttons_p.png", Convert.ToInt16(screenwidth), usescreenheigt - buttonsup);
+            display = LoadResizedBitmap(curdir + "/skins/" + skin + "_display.png",Convert.ToInt16(screenwidth) , buttonsup);
             gbrush = new SolidBrush(System.Drawing.Color.FromArgb(65, 65, 73));
             // The first line of the skin .ini must read "r,g,b" with exactly two commas. n has
             // room for only two comma positions.
