@@ -218,7 +218,7 @@ namespace p5.Tests
             {
                 Form about = app.Dialog("menuItem6", dialog => dialog.AcceptButton.PerformClick());
                 Assert.IsType<fabout>(about);
-                Assert.StartsWith("p5 ", about.Controls.OfType<Label>().Single().Text);
+                Assert.Equal(Application.ProductName + " " + Application.ProductVersion, about.Controls.OfType<Label>().Single().Text);
                 Assert.False(app.Stuck);
                 Assert.False(about.Visible);
             }
