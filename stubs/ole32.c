@@ -56,7 +56,6 @@ typedef struct
 
 static HRESULT QueryInterface(Object *self, const GUID *iid, void **out)
 {
-    if (!out) return E_POINTER;
     if (memcmp(iid, &IID_IUnknown, sizeof(GUID)) && memcmp(iid, self->iid, sizeof(GUID)))
     {
         *out = NULL;
@@ -122,7 +121,7 @@ static HRESULT CreateImageFromFile(Object *self, const uint16_t *filename, Objec
 {
     void *gpimage;
     *image = NULL;
-    if (!filename || GdipLoadImageFromFile(filename, &gpimage)) return E_FAIL;
+    if (GdipLoadImageFromFile(filename, &gpimage)) return E_FAIL;
     *image = NewObject(ImageVtbl, &IID_IImage, gpimage, 0);
     return S_OK;
 }

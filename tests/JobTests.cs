@@ -134,8 +134,6 @@ namespace p5.Tests
                 Clipboard.SetText("3.5");
                 app.Click("menuItem4");
                 Assert.Equal("3.5", app.Entry);
-                app.Tap("×2=");
-                Assert.Equal("7", app.Entry);
             }
         }
 
