@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -33,6 +34,23 @@ namespace p5.Tests
                 AssertColor(Keys, app.Screen.GetPixel(237, 265));
                 AssertColor(Color.FromArgb(65, 65, 73), app.Get<SolidBrush>("gbrush").Color);
             }
+            // A resolution that is not laid out starts with the 240x320 layout.
+            Screen primary = Screen.PrimaryScreen;
+            FieldInfo bounds = typeof(Screen).GetField("bounds", BindingFlags.NonPublic | BindingFlags.Instance);
+            Rectangle real = primary.Bounds;
+            bounds.SetValue(primary, new Rectangle(0, 0, 480, 480));
+            try
+            {
+                using (App app = new App())
+                {
+                    Assert.Equal(new Size(240, 268), app.Screen.Size);
+                    AssertColor(Keys, app.Screen.GetPixel(237, 265));
+                }
+            }
+            finally
+            {
+                bounds.SetValue(primary, real);
+            }
         }
 
         [Fact]
@@ -45,6 +63,8 @@ namespace p5.Tests
                 app.Tap("3±");
                 Assert.Equal("-12.3", app.Entry);
                 app.Tap("C");
+                Assert.Equal("", app.Entry);
+                app.Tap("5±←");
                 Assert.Equal("", app.Entry);
 
                 Point seven = app.Cell('7');
@@ -134,6 +154,12 @@ namespace p5.Tests
                 Clipboard.SetText("3.5");
                 app.Click("menuItem4");
                 Assert.Equal("3.5", app.Entry);
+                Clipboard.SetText("abc");
+                app.Click("menuItem4");
+                Assert.Equal("3.5", app.Entry);
+                Clipboard.SetText(new string('1', 300));
+                app.Click("menuItem4");
+                Assert.Equal("1.11111111111111E+299", app.Entry);
             }
         }
 

@@ -35,9 +35,13 @@ namespace p5.Tests
                 Assert.Equal("4", app.Entry);
                 Assert.Equal("√16", app.Get<string>("us"));
                 Assert.Equal(0, app.Get<int>("curact"));
+                app.Tap("←+2=");
+                Assert.Equal("2", app.Entry);
                 app.Tap("C7+9√");
                 Assert.Equal("4", app.Entry);
                 Assert.Equal("√16=", app.Get<string>("us"));
+                app.Tap("+");
+                Assert.Equal("4+", app.Get<string>("us"));
             }
         }
 
@@ -65,6 +69,8 @@ namespace p5.Tests
                 Assert.Equal("1", app.Entry);
                 app.Tap("←");
                 Assert.Equal("", app.Entry);
+                app.Tap("1÷100000=←←");
+                Assert.Equal("1", app.Entry);
             }
         }
 

@@ -39,11 +39,13 @@ namespace p5
         {
             screenheight = Convert.ToString(Screen.PrimaryScreen.Bounds.Height);
             screenwidth = Convert.ToString(Screen.PrimaryScreen.Bounds.Width);
-            // The key is "WxH_". A resolution that is not listed leaves every layout value at 0.
+            // The key is "WxH_". A resolution that is not listed takes the 240x320 layout, 240 px wide.
             skinres = (screenwidth + "x" + screenheight + "_");
             switch (skinres)
             {
                 case "240x320_":
+                default:
+                    screenwidth = "240";
                     buttonsup = 83;
                     buttonheigt = 37;
                     buttonwidth = 48;
@@ -218,6 +220,7 @@ namespace p5
             // room for only two comma positions.
             StreamReader reader = new StreamReader(curdir + "/skins/" + skin +".ini");
             fontcolor = reader.ReadLine();
+            reader.Close();
             int c, d, e;
             int[] n= new int[2];
             int cn = 0;
@@ -305,6 +308,7 @@ namespace p5
             int s = 30;
             while ( f.Width>( Convert.ToInt32(screenwidth)-displaycorner*2) )
             {
+                fgs.Dispose();
                 fgs = new Font("Tahoma", s,FontStyle.Bold);
                 s--;
                 f = fon.MeasureString(gs, fgs);
@@ -314,6 +318,7 @@ namespace p5
             s = 16;
             while (f.Width > (Convert.ToInt32(screenwidth) - displaycorner*2))
             {
+                fus.Dispose();
                 fus = new Font("Tahoma", s, FontStyle.Bold);
                 s--;
                 f = fon.MeasureString(us, fus);
@@ -323,11 +328,13 @@ namespace p5
             s = 16;
             while (f.Width > (Convert.ToInt32(screenwidth) - displaycorner*2))
             {
+                fus.Dispose();
                 fus = new Font("Tahoma", s, FontStyle.Bold);
                 s--;
                 f = fon.MeasureString(ds, fus);
             }
             buf.DrawString(ds, fus, gbrush, Convert.ToInt32(screenwidth)-displaycorner-f.Width,dfontup);
+            fgs.Dispose(); fus.Dispose();
         }
         /// <summary>
         /// curact selects the pending operation: 0 none, 1 +, 2 -, 3 ×, 4 ÷, 5 ^. us holds the
@@ -416,7 +423,7 @@ namespace p5
                                 curact = 5;
                                 break;
                             }
-                            if (us != "")
+                            if (us != "" && curact != 0)
                             {
                                 us = us.Remove(us.Length - 1, 1) + "^";
                                 curact = 5;
@@ -590,15 +597,17 @@ namespace p5
                                     ds = "";
                                 }
                                 // With an entry, any pending operation is finished first. The
-                                // square root is then taken of gs, and us shows "√x=".
+                                // square root is then taken of gs, us shows "√x=" and no operation
+                                // stays pending.
                                 us = "√"+ gs+"=";
                                
                                 gs = Convert.ToString(Math.Sqrt(Convert.ToDouble(gs)));
+                                curact = 0;
                                 break;
                             }
-                            // With no entry, the square root applies to the operand stored in us,
-                            // without its trailing sign.
-                            if (us != "")
+                            // With no entry but an operator pending, the square root applies to
+                            // the operand stored in us, without its trailing sign.
+                            if (us != "" && curact != 0)
                             {
                                 gs = Convert.ToString(Math.Sqrt(Convert.ToDouble(us.Remove(us.Length - 1, 1))));
                                 us = "√"+ us.Remove(us.Length - 1, 1) ;
@@ -671,13 +680,13 @@ namespace p5
                                 }
                                 if (z == 1)
                                 {
-                                    // When the second-to-last character is '+', three characters
-                                    // are removed. This shortens exponent text such as "1E+5" to
-                                    // "1" rather than leaving "1E+". Text with no digits is never
-                                    // edited.
+                                    // When the second-to-last character is '+' or '-', three
+                                    // characters are removed. This shortens exponent text such as
+                                    // "1E+5" to "1" rather than leaving "1E+". A lone minus left
+                                    // over is cleared. Text with no digits is never edited.
                                     if (gs.Length > 3)
                                     {
-                                        if (gs[gs.Length - 2] != '+')
+                                        if (gs[gs.Length - 2] != '+' && gs[gs.Length - 2] != '-')
                                         {
                                             gs = gs.Remove(gs.Length - 1, 1);
                                         }
@@ -690,6 +699,7 @@ namespace p5
                                     {
                                         gs = gs.Remove(gs.Length - 1, 1);
                                     }
+                                    if (gs == "-") { gs = ""; }
                                 }
                             }
                             break;
@@ -767,7 +777,7 @@ namespace p5
                                 curact = 4;
                                 break;
                             }
-                            if (us != "")
+                            if (us != "" && curact != 0)
                             {
                                 us = us.Remove(us.Length - 1, 1) + "÷";//закинули ÷
                                 curact = 4;
@@ -793,7 +803,7 @@ namespace p5
                                 curact = 3;
                                 break;
                             }
-                            if (us != "")
+                            if (us != "" && curact != 0)
                             {
                                 us = us.Remove(us.Length - 1, 1) + "x";//закинули x
                                 curact = 3;
@@ -819,7 +829,7 @@ namespace p5
                                 curact = 2;
                                 break;
                             }
-                            if (us != "")
+                            if (us != "" && curact != 0)
                             {
                                 us = us.Remove(us.Length - 1, 1) + "-";//закинули -
                                 curact = 2;
@@ -845,7 +855,7 @@ namespace p5
                                 curact = 1;
                                 break;
                             }
-                            if (us != "")
+                            if (us != "" && curact != 0)
                             {
                                 us = us.Remove(us.Length - 1, 1) + "+";//закинули +
                                 curact = 1;
@@ -926,11 +936,12 @@ namespace p5
         private void menuItem4_Click(object sender, EventArgs e)
         {
             IDataObject iData = Clipboard.GetDataObject();
-               if (iData.GetDataPresent(DataFormats.Text))
+               double pasted;
+               if (iData.GetDataPresent(DataFormats.Text) && double.TryParse((string)iData.GetData(DataFormats.Text), out pasted))
                 {
-                    // Pasted text becomes the entry unchanged. It is parsed only when an operation
-                    // uses it.
-                    gs = ((string)iData.GetData(DataFormats.Text));
+                    // Pasted text becomes the entry only when it is a number, written the way
+                    // results are, so it fits the display.
+                    gs = Convert.ToString(pasted);
                 }
         }
 
@@ -954,6 +965,7 @@ rk.SetValue("Exitconfirm", "0");
                     menuItem8.Checked = true;
                     rk.SetValue("Exitconfirm", "1");
                 }
+                rk.Close();
         }
 
         private void menuItem9_Click(object sender, EventArgs e)
@@ -994,6 +1006,7 @@ rk.SetValue("Exitconfirm", "0");
                 rk.SetValue("Keepbacklight", "1");
                 menuItem10.Checked = true;
             }
+            rk.Close();
         }
 
         /// <summary>
