@@ -597,16 +597,17 @@ namespace p5
                                     ds = "";
                                 }
                                 // With an entry, any pending operation is finished first. The
-                                // square root is then taken of gs, us shows "√x=" and no operation
-                                // stays pending.
+                                // square root is then taken of gs, and us shows "√x=".
+                                // No operation stays pending.
                                 us = "√"+ gs+"=";
                                
                                 gs = Convert.ToString(Math.Sqrt(Convert.ToDouble(gs)));
                                 curact = 0;
                                 break;
                             }
-                            // With no entry but an operator pending, the square root applies to
-                            // the operand stored in us, without its trailing sign.
+                            // With no entry, the square root applies to the operand stored in us,
+                            // without its trailing sign.
+                            // This holds only while an operator is pending.
                             if (us != "" && curact != 0)
                             {
                                 gs = Convert.ToString(Math.Sqrt(Convert.ToDouble(us.Remove(us.Length - 1, 1))));
@@ -680,10 +681,11 @@ namespace p5
                                 }
                                 if (z == 1)
                                 {
-                                    // When the second-to-last character is '+' or '-', three
-                                    // characters are removed. This shortens exponent text such as
-                                    // "1E+5" to "1" rather than leaving "1E+". A lone minus left
-                                    // over is cleared. Text with no digits is never edited.
+                                    // When the second-to-last character is '+' or '-', three characters
+                                    // are removed. This shortens exponent text such as "1E+5" to
+                                    // "1" rather than leaving "1E+". Text with no digits is never
+                                    // edited.
+                                    // A lone minus left over is cleared.
                                     if (gs.Length > 3)
                                     {
                                         if (gs[gs.Length - 2] != '+' && gs[gs.Length - 2] != '-')
