@@ -394,12 +394,12 @@ namespace p5
         /// and ds (middle line). The display background is redrawn first so that fontresize paints
         /// the text on a clean area.
         /// </summary>
-        private void buttonpress(int x1, int x2)
+        private void buttonpress(int column, int row)
         {
             buf.DrawImage(display, 0, 0);
-            if (x1 == 0)
+            if (column == 0)
             {
-                switch (x2)
+                switch (row)
                 {
                     case 0:     //^
                         {
@@ -478,9 +478,9 @@ namespace p5
                 }
 
             }
-            if (x1 == 1)
+            if (column == 1)
             {
-                switch (x2)
+                switch (row)
                 {
                     case 0: //%
                         {
@@ -579,9 +579,9 @@ namespace p5
                 }
 
             }
-            if (x1 == 2)
+            if (column == 2)
             {
-                switch (x2)
+                switch (row)
                 {
                     case 0: //sqrt
                         {
@@ -665,9 +665,9 @@ namespace p5
                 }
 
             }
-            if (x1 == 3)
+            if (column == 3)
             {
-                switch (x2)
+                switch (row)
                 {
                     case 0: //<-
                         {
@@ -751,9 +751,9 @@ namespace p5
                 }
 
             }
-            if (x1 == 4)
+            if (column == 4)
             {
-                switch (x2)
+                switch (row)
                 {
                     case 0: //C
                         {
@@ -884,9 +884,9 @@ namespace p5
                     {
                         // The source rectangle has no buttonsup offset because buttons_p holds
                         // only the keypad, with its top at y = 0.
-                        Rectangle sendresh = new Rectangle(cgx * buttonwidth, cgy * buttonheigt, buttonwidth, buttonheigt);
-                        buf.DrawImage(buttons_p, cgx * buttonwidth, buttonsup + (cgy * buttonheigt), sendresh, GraphicsUnit.Pixel);
-                        // The column index is passed as x1 and the row as x2. buttonpress is laid
+                        Rectangle sourcerect = new Rectangle(cgx * buttonwidth, cgy * buttonheigt, buttonwidth, buttonheigt);
+                        buf.DrawImage(buttons_p, cgx * buttonwidth, buttonsup + (cgy * buttonheigt), sourcerect, GraphicsUnit.Pixel);
+                        // The column index is passed first and the row second. buttonpress is laid
                         // out column by column: column 0 is ^, +/-, mc, mr, m+ from top to bottom.
                         buttonpress(cgx, cgy);
                         fon.DrawImage(screen, 0, 0);
@@ -900,14 +900,14 @@ namespace p5
         /// </summary>
         private void Form1_MouseUp(object sender, MouseEventArgs e)
         {
-            for (int cgu = 0; cgu <= 4; cgu++)
+            for (int cgx = 0; cgx <= 4; cgx++)
             {
-                for (int cgi = 0; cgi <= 4; cgi++)
+                for (int cgy = 0; cgy <= 4; cgy++)
                 {
-                    if ((e.X > cgu * buttonwidth && e.X <= (cgu + 1) * buttonwidth) && (e.Y > cgi * buttonheigt + buttonsup && e.Y <= (cgi + 1) * buttonheigt + buttonsup))
+                    if ((e.X > cgx * buttonwidth && e.X <= (cgx + 1) * buttonwidth) && (e.Y > cgy * buttonheigt + buttonsup && e.Y <= (cgy + 1) * buttonheigt + buttonsup))
                     {
-                        Rectangle sendresh = new Rectangle(cgu * buttonwidth, cgi * buttonheigt, buttonwidth, buttonheigt);
-                        buf.DrawImage(buttons, cgu * buttonwidth, buttonsup + (cgi * buttonheigt), sendresh, GraphicsUnit.Pixel);
+                        Rectangle sourcerect = new Rectangle(cgx * buttonwidth, cgy * buttonheigt, buttonwidth, buttonheigt);
+                        buf.DrawImage(buttons, cgx * buttonwidth, buttonsup + (cgy * buttonheigt), sourcerect, GraphicsUnit.Pixel);
                         fon.DrawImage(screen, 0, 0);
                     }
                 }
