@@ -25,7 +25,7 @@ namespace p5
         double mem;
         SolidBrush gbrush;
         int buttonsup, buttonheigt, buttonwidth, gfontsize, ufontsize, usescreenheigt, gfontup, ufontup, dfontup, displaycorner;
-        private const int SW_MINIMIZED =6;
+        private const int SW_MINIMIZE =6;
         [DllImport("coredll.dll")]
         private static extern uint SetSystemPowerState(string pwsSystemState, uint StateFlags, uint Options);
         [DllImport("coredll.dll")]
@@ -925,7 +925,7 @@ namespace p5
         {
             this.MaximizeBox = true;
             // Command 6 passed to ShowWindow minimizes the window instead of closing it.
-            ShowWindow(this.Handle,SW_MINIMIZED);
+            ShowWindow(this.Handle,SW_MINIMIZE);
             
         }
 
