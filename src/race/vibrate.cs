@@ -53,13 +53,13 @@ namespace race
         /// Blocks the caller for count × (onTime + offTime) ms, e.g. 3 × (200 + 300) = 1500 ms, and
         /// always ends with the LED off. A count of zero or less does nothing.
         /// </summary>
-        private void BlinkLead(UInt32 LeadNum, Int32 onTime, Int32 offTime, Int32 count) 
+        private void BlinkLed(UInt32 ledNum, Int32 onTime, Int32 offTime, Int32 count) 
         {
             for( int i = 0; i < count; i++ )
             {
-                LedOn(LeadNum);
+                LedOn(ledNum);
                 Thread.Sleep(onTime);
-                LedOff(LeadNum);
+                LedOff(ledNum);
                 Thread.Sleep(offTime);
             }
         }
