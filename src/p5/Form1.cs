@@ -301,8 +301,7 @@ namespace p5
         {
             Font fgs = new Font("Tahoma", gfontsize, FontStyle.Bold);
             Font fus = new Font("Tahoma", ufontsize, FontStyle.Bold);
-            SizeF f = buf.MeasureString(gs, fgs);
-            f = fon.MeasureString(gs, fgs);
+            SizeF f = fon.MeasureString(gs, fgs);
             // Shrinking starts at 30 pt for the main line and at 16 pt for the two small lines,
             // whatever the layout's starting size.
             int s = 30;
