@@ -227,7 +227,7 @@ namespace p5.Tests
             {
                 Assert.True(app.Get<MenuItem>("menuItem10").Checked);
                 Assert.True(app.Get<Timer>("tbacklight").Enabled);
-                typeof(Form1).GetMethod("tbacklight_Tick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(app.Form, new object[] { null, EventArgs.Empty });
+                typeof(Form1).GetMethod("tbacklight_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.Form, new object[] { null, EventArgs.Empty });
                 app.Click("menuItem10");
                 Assert.False(app.Get<MenuItem>("menuItem10").Checked);
                 Assert.False(app.Get<Timer>("tbacklight").Enabled);
