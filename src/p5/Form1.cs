@@ -149,17 +149,17 @@ namespace p5
                 for (int i = 0; i <= files.Length - 1; i++)
                 {
                     MenuItem tm = new MenuItem();
-                    int nt = 0;
+                    int lastslash = 0;
                     // This finds the position of the last slash so that only the file name is
                     // kept.
                     for (int j = 1;  j <= files[i].Length - 1; j++)
                     {
                         if (files[i][j] == '/')
                         {
-                            nt = j;
+                            lastslash = j;
                         }
                     }
-                    string nam = files[i].Remove(0, nt + 1);
+                    string nam = files[i].Remove(0, lastslash + 1);
                     if (nam.Remove(nam.Length-4,4) == skin)
                     {
                         tm.Checked = true;
@@ -221,7 +221,7 @@ namespace p5
             StreamReader reader = new StreamReader(curdir + "/skins/" + skin +".ini");
             fontcolor = reader.ReadLine();
             reader.Close();
-            int c, d, e;
+            int r, g, b;
             int[] n= new int[2];
             int cn = 0;
             string tmp = "";
@@ -232,13 +232,13 @@ namespace p5
                     n[cn] = i; cn++;
                 }
             }
-            // Worked example for "65,65,73": n = {2, 5}. c comes from "65". tmp is "65,65", which
-            // gives d = 65. e comes from the text after index 5, which is "73".
-            c = Convert.ToInt32(fontcolor.Remove(n[0], fontcolor.Length - n[0]));
+            // Worked example for "65,65,73": n = {2, 5}. r comes from "65". tmp is "65,65", which
+            // gives g = 65. b comes from the text after index 5, which is "73".
+            r = Convert.ToInt32(fontcolor.Remove(n[0], fontcolor.Length - n[0]));
             tmp = fontcolor.Remove(n[1], fontcolor.Length - n[1] );
-            d = Convert.ToInt32(tmp.Remove( 0, n[0]+1));
-             e = Convert.ToInt32(fontcolor.Remove( 0, n[1]+1 ));                   
-            gbrush = new SolidBrush(System.Drawing.Color.FromArgb(c, d, e));
+            g = Convert.ToInt32(tmp.Remove( 0, n[0]+1));
+             b = Convert.ToInt32(fontcolor.Remove( 0, n[1]+1 ));                   
+            gbrush = new SolidBrush(System.Drawing.Color.FromArgb(r, g, b));
         }
 
         /// <summary>
@@ -436,13 +436,13 @@ namespace p5
                             // "Infinity" is left unchanged.
                             if (gs != "0"&&gs!="")
                             {
-                                string[] d = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
-                                int z = 0;
+                                string[] digits = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
+                                int hasdigit = 0;
                                 for (int j = 0; j <= 9; j++)
                                 {
-                                    if (gs.Contains(d[j])) { z = 1; }
+                                    if (gs.Contains(digits[j])) { hasdigit = 1; }
                                 }
-                                if (z==1) {
+                                if (hasdigit==1) {
                                 if (gs[0] == '-')
                                 { gs = gs.Remove(0, 1); }
                                 else
@@ -672,13 +672,13 @@ namespace p5
                         {
                             if (gs.Length != 0)
                             {
-                                string[] d = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
-                                int z = 0;
+                                string[] digits = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
+                                int hasdigit = 0;
                                 for (int j = 0; j <= 9; j++)
                                 {
-                                    if (gs.Contains(d[j])) { z = 1; }
+                                    if (gs.Contains(digits[j])) { hasdigit = 1; }
                                 }
-                                if (z == 1)
+                                if (hasdigit == 1)
                                 {
                                     // When the second-to-last character is '+' or '-', three characters
                                     // are removed. This shortens exponent text such as "1E+5" to
